@@ -122,7 +122,7 @@ namespace TMS.Configure.Utility
                 if (Ping(serverConfiguration.tms_url))
                 {
                     TmsApi.Setup(serverConfiguration.tms_url);
-                    if (TmsApi.GetTmsVersion(ref TmsVersion, ref Message))
+                    if (TmsApi.GetTmsVersion(out TmsVersion, out Message))
                     {
                         CMNameList.SelectedItem = serverConfiguration;
                         break;
@@ -156,13 +156,13 @@ namespace TMS.Configure.Utility
                         string[] ProductNames = null;
                         string[] Processes = null;
 
-                        if (TmsApi.GetAllProductName(ref ProductNames, ref Message))
+                        if (TmsApi.GetAllProductName(out ProductNames, out Message))
                         {
                             ProductNameList.Items.Clear();
                             ProductNameList.Items.AddRange(ProductNames);
                         }
 
-                        if (TmsApi.GetAllProcesses(ref Processes, ref Message))
+                        if (TmsApi.GetAllProcesses(out Processes, out Message))
                         {
                             ProcessList.Items.Clear();
                             ProcessList.Items.AddRange(Processes);
@@ -201,7 +201,7 @@ namespace TMS.Configure.Utility
 
             if (ProductNameList.SelectedIndex >= 0)
             {
-                if (TmsApi.GetAllPartName(ProductNameList.Text, ref PartNames, ref Message))
+                if (TmsApi.GetAllPartName(ProductNameList.Text, out PartNames, out Message))
                 {
                     PartNameList.Items.AddRange(PartNames);
                 }
@@ -222,7 +222,7 @@ namespace TMS.Configure.Utility
             // revision without the user picking them.
             if (PartNameList.SelectedIndex >= 0)
             {
-                if (TmsApi.GetAllPartNumberByProductNameAndPartName(ProductNameList.Text, PartNameList.Text, ref PartNumbers, ref Message))
+                if (TmsApi.GetAllPartNumberByProductNameAndPartName(ProductNameList.Text, PartNameList.Text, out PartNumbers, out Message))
                 {
                     PartNumberList.Items.AddRange(PartNumbers);
 
@@ -234,7 +234,7 @@ namespace TMS.Configure.Utility
             }
             if (PartNameList.SelectedIndex >= 0)
             {
-                if (TmsApi.GetAllRevisionByProductNameAndPartName(ProductNameList.Text, PartNameList.Text, ref Revisions, ref Message))
+                if (TmsApi.GetAllRevisionByProductNameAndPartName(ProductNameList.Text, PartNameList.Text, out Revisions, out Message))
                 {
                     RevisionList.Items.AddRange(Revisions);
 

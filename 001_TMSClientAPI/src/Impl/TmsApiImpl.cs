@@ -1,5 +1,3 @@
-using Com.Dalbero.TMS.Client.API.TmsWSClient;
-using Com.Dalbero.TMS.Core.Model;
 using NationalInstruments.TestStand.Interop.API;
 using System;
 using System.Collections.Generic;
@@ -741,7 +739,7 @@ namespace TMS.Client.API.Impl
                 R[i] = Array[i].ToString();
             return String.Join(",", R);
         }
-        public static string ToJson(this object Obj, bool Compress, Type[] KnownTypes)
+        public static string ToJson(this object Obj, bool Compress, params Type[] KnownTypes)
         {
             string R = string.Empty;
             MemoryStream stream = new MemoryStream();
