@@ -253,7 +253,7 @@ namespace CmShopFlow
         }
     }
 
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
     class TorlatoService : WebServiceSoap
     {
         readonly Units units;
@@ -265,17 +265,9 @@ namespace CmShopFlow
 
         public DataSet GetDynamicData(string Query, string KeyName, string KeyValue)
         {
+            // An unknown serial reaches the client as a fault with its reason.
             lock (units)
-            {
-                try
-                {
-                    return units.DynamicData(Query, KeyName, KeyValue);
-                }
-                catch (Unknown e)
-                {
-                    throw new FaultException(e.Message);
-                }
-            }
+                return units.DynamicData(Query, KeyName, KeyValue);
         }
 
         public string CheckRoute(string SN, string Process)
