@@ -39,10 +39,12 @@ namespace TMS.Tests
             Assert.Equal(Client, shopFlow == null ? null : shopFlow.GetType().Name);
         }
 
-        [Fact]
-        public void MerryOverMesLooksUpTheUnit()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void MerryLooksUpTheUnitOverMesOrHttp(bool Http)
         {
-            IShopFlow shopFlow = Merry();
+            IShopFlow shopFlow = Http ? MerryHttp() : Merry();
             Assert.True(shopFlow.GetUnitSN("MB0001", out value, out message), message);
             Assert.Equal("UNIT0001", value);
             Assert.True(shopFlow.GetAssembly("MB0001", out subSns, out rules, out message));
@@ -72,31 +74,6 @@ namespace TMS.Tests
         }
 
         [Fact]
-        public void MerryOverMesRefusesAnUnknownSerial()
-        {
-            Assert.False(Merry().GetMAC("NOPE", out value, out message));
-            Assert.Equal("Unknown SN: NOPE", message);
-        }
-
-        [Fact]
-        public void MerryOverHttpLooksUpTheUnit()
-        {
-            IShopFlow shopFlow = MerryHttp();
-            Assert.True(shopFlow.GetUnitSN("MB0001", out value, out message), message);
-            Assert.Equal("UNIT0001", value);
-            Assert.True(shopFlow.GetAssembly("MB0001", out subSns, out rules, out message));
-            Assert.Equal(new[] { "UNIT", "WIFI", "BT" }, rules);
-            Assert.Equal(new[] { "UNIT0001", "WF0001", "BT0001" }, subSns);
-            Assert.True(shopFlow.GetAssemblyByTopSN("UNIT0001", out subSns, out rules, out message));
-            Assert.Equal(new[] { "MB", "WIFI", "BT" }, rules);
-            Assert.Equal("MB0001", subSns[0]);
-            Assert.True(shopFlow.GetMAC("UNIT0001", out value, out message));
-            Assert.Equal("0A1B2C3D4E01", value);
-            Assert.True(shopFlow.GetSeriesId("MB0001", out value, out message));
-            Assert.Equal("SID-7001", value);
-        }
-
-        [Fact]
         public void MerryOverHttpChecksRouteKeepsThePinAndTakesResults()
         {
             IShopFlow shopFlow = MerryHttp();
@@ -110,13 +87,6 @@ namespace TMS.Tests
             Assert.True(shopFlow.UpdatePincode("UNIT0003", pin, out message), message);
             Assert.True(shopFlow.ReadPinCode("UNIT0003", out value, out message));
             Assert.Equal(pin, value);
-        }
-
-        [Fact]
-        public void MerryOverHttpRefusesAnUnknownSerial()
-        {
-            Assert.False(MerryHttp().GetUnitSN("NOPE", out value, out message));
-            Assert.Equal("Unknown SN: NOPE", message);
         }
 
         [Fact]
@@ -144,10 +114,14 @@ namespace TMS.Tests
             Assert.Equal("UNIT0001 is at FCT, not FINAL", message);
         }
 
-        [Fact]
-        public void TorlatoRefusesAnUnknownSerial()
+        [Theory]
+        [InlineData("MES")]
+        [InlineData("HTTP")]
+        [InlineData("Torlato")]
+        public void UnknownSerialIsRefusedWithItsReason(string Client)
         {
-            Assert.False(Torlato().GetMAC("NOPE", out value, out message));
+            IShopFlow shopFlow = Client == "MES" ? Merry() : Client == "HTTP" ? MerryHttp() : Torlato();
+            Assert.False(shopFlow.GetMAC("NOPE", out value, out message));
             Assert.Equal("Unknown SN: NOPE", message);
         }
     }
