@@ -7,5 +7,6 @@ dotnet build TMS.slnx -nologo -v quiet
 out=$(mktemp -d)
 trap 'rm -rf "$out"' EXIT
 cp -r tests/bin/Debug/net48/. "$out"
-runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: *//')
+runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 xvfb-run -a mono "$runner" "$out/TMS.Tests.dll" -noshadow
