@@ -60,12 +60,17 @@ namespace TMS.Tests
             Assert.False(TmsApi.LoadConfig(missing, out message));
             Assert.Equal("Config file not exist: " + missing, message);
 
-            standIns.LoadConfig(Cm: "Torlato");
+            string good = standIns.LoadConfig(Cm: "Torlato");
             string broken = Path.Combine(standIns.Temp, "broken.cfg");
             File.WriteAllText(broken, "{\"tms_url\": ");
             Assert.False(TmsApi.LoadConfig(broken, out message));
             Assert.NotEmpty(message);
             Assert.Equal("Torlato", TmsApi.CM);
+
+            // The failed load closed the file: fixed, it is written and loads again.
+            File.WriteAllText(broken, File.ReadAllText(good).Replace("\"cm\":\"Torlato\"", "\"cm\":\"Merry\""));
+            Assert.True(TmsApi.LoadConfig(broken, out message), message);
+            Assert.Equal("Merry", TmsApi.CM);
         }
     }
 }

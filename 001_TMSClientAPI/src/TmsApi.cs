@@ -131,9 +131,8 @@ namespace TMS.Client.API
             string path = p.GetValString("RunState.ProcessModelClient.Path", 0);
             string default_path = Path.Combine(Path.GetDirectoryName(path), DEFAULT_CONFIG_FILE);
 
-            // When the first file exists and loads, result is never set to true, so the method
-            // still returns false even though the settings were applied.
-            if (!File.Exists(default_path) || !LoadConfig(default_path, out Message))
+            result = File.Exists(default_path) && LoadConfig(default_path, out Message);
+            if (!result)
             {
                 // Load default config in CWD
                 string cwd = p.GetValString("RunState.SequenceFile.Path", 0);
@@ -151,7 +150,7 @@ namespace TMS.Client.API
         /// <summary>
         /// Overwrites every service, station and product setting with the values from the JSON
         /// file, including nulls for absent keys. Values from app.config or Setup are therefore
-        /// replaced. On a parse error the statics stay as they were, but the stream is not closed.
+        /// replaced. On a parse error the statics stay as they were.
         /// </summary>
         public static bool LoadConfig(string TmsConfigFile, out string Message)
         {
@@ -168,10 +167,11 @@ namespace TMS.Client.API
                     TmsConfig config = new TmsConfig();
                     // FileMode.Open with the default share mode fails if another process holds the
                     // file open for writing.
-                    FileStream fs = new FileStream(TmsConfigFile, FileMode.Open);
-                    DataContractJsonSerializer json = new DataContractJsonSerializer(typeof(TmsConfig));
-                    config = (TmsConfig)json.ReadObject(fs);
-                    fs.Close();
+                    using (FileStream fs = new FileStream(TmsConfigFile, FileMode.Open))
+                    {
+                        DataContractJsonSerializer json = new DataContractJsonSerializer(typeof(TmsConfig));
+                        config = (TmsConfig)json.ReadObject(fs);
+                    }
 
                     ServiceURL = config.tms_url;
                     TMS_USER = config.tms_user;
