@@ -71,21 +71,40 @@ namespace CmShopFlow
     {
         readonly JArray table;
 
+        // The fields that the clients' requests name for a key: CPUSN, CPU SN, PCBA SN and MBSN
+        // are board serials, UNIT_SN and UNIT SN unit serials, MAC the MAC; a plain SN is either serial.
+        static readonly string[] Board = { "board_sn" }, Unit = { "unit_sn" }, Mac = { "mac" }, SN = { "board_sn", "unit_sn" };
+
         public Units(JArray Table)
         {
             table = Table;
         }
 
         /// <summary>
-        /// The unit whose board serial, unit serial or MAC is the key.
+        /// The units in which one of the fields is the key; none is refused as unknown.
         /// </summary>
-        JObject Find(string Key)
+        List<JObject> FindAll(string Key, string[] Fields)
         {
-            JObject unit = table.Children<JObject>().FirstOrDefault(u => new[] { "board_sn", "unit_sn", "mac" }
-                .Any(f => string.Equals((string)u[f], Key, StringComparison.OrdinalIgnoreCase)));
-            if (unit == null)
+            List<JObject> units = table.Children<JObject>().Where(u => Fields
+                .Any(f => string.Equals((string)u[f], Key, StringComparison.OrdinalIgnoreCase))).ToList();
+            if (units.Count == 0)
                 throw new Unknown(Key);
-            return unit;
+            return units;
+        }
+
+        JObject Find(string Key, string[] Fields)
+        {
+            return FindAll(Key, Fields)[0];
+        }
+
+        /// <summary>
+        /// The unit serial of the one unit that holds the board, else null and the reason.
+        /// </summary>
+        string UnitOf(string BoardSN, out string Reason)
+        {
+            List<JObject> units = FindAll(BoardSN, Board);
+            Reason = string.Format("{0} is held by more than one unit: {1}", BoardSN, string.Join(",", units.Select(u => (string)u["unit_sn"])));
+            return units.Count == 1 ? (string)units[0]["unit_sn"] : null;
         }
 
         static string Next(JObject Unit)
@@ -137,7 +156,7 @@ namespace CmShopFlow
                 switch (Command)
                 {
                     case "6":   // RESULT;PROCESS;SN;ERROR_CODE;ERROR_MESSAGE;USER_ID
-                        unit = Find(Data[2]);
+                        unit = Find(Data[2], SN);
                         string error = RouteError(unit, Data[1]);
                         if (error != null)
                             return "FAIL;" + error;
@@ -145,25 +164,26 @@ namespace CmShopFlow
                             unit["passed"] = (int)unit["passed"] + 1;
                         return string.Format("PASS;{0} {1} {2} saved", Data[2], Data[1], Data[0]);
                     case "103": // CPUSN
-                        unit = Find(Data[0]);
+                        unit = Find(Data[0], Board);
                         return "PASS;" + string.Join(";", Assembly(unit, "UNIT", (string)unit["unit_sn"]).Select(i => i.Key + "=" + i.Value));
                     case "104": // UNIT_SN
-                        unit = Find(Data[0]);
+                        unit = Find(Data[0], Unit);
                         return "PASS;" + string.Join(";", Assembly(unit, "MB", (string)unit["board_sn"]).Select(i => i.Key + "=" + i.Value));
                     case "105": // USER_ID;UNIT_SN
-                        return "PASS;MAC=" + Find(Data[1])["mac"];
+                        return "PASS;MAC=" + Find(Data[1], Unit)["mac"];
                     case "106": // USER_ID;UNIT_SN;PIN
-                        Find(Data[1])["pin"] = Data[2];
+                        Find(Data[1], Unit)["pin"] = Data[2];
                         return "PASS;PIN saved";
                     case "107": // UNIT_SN
-                        unit = Find(Data[0]);
+                        unit = Find(Data[0], Unit);
                         return string.IsNullOrEmpty((string)unit["pin"]) ? string.Format("FAIL;No PIN for {0}", Data[0]) : "PASS;" + unit["pin"];
-                    case "108": // CPU_SN
-                        return "PASS;" + Find(Data[0])["series_id"];
+                    case "108": // CPU_SN, to which MerryShopflow2.GetSeriesId sends the MAC
+                        return "PASS;" + Find(Data[0], Mac)["series_id"];
                     case "110": // CPUSN
-                        return "PASS;" + Find(Data[0])["unit_sn"];
+                        string unitSN = UnitOf(Data[0], out string held);
+                        return unitSN != null ? "PASS;" + unitSN : "FAIL;" + held;
                     case "111": // PROCESS;SN
-                        string reason = RouteError(Find(Data[1]), Data[0]);
+                        string reason = RouteError(Find(Data[1], SN), Data[0]);
                         return reason == null ? "PASS;" + Data[0] : "FAIL;" + reason;
                 }
                 return string.Format("FAIL;Unknown command {0}", Command);
@@ -185,28 +205,29 @@ namespace CmShopFlow
                 switch (Command)
                 {
                     case "2":   // SN;
-                        unit = Find(Data[0]);
+                        unit = Find(Data[0], SN);
                         string error = RouteError(unit, null);
                         return error == null ? "OK;" + Next(unit) : "NG;" + error;
                     case "6":   // EMPNO;SN;
-                        unit = Find(Data[1]);
+                        unit = Find(Data[1], SN);
                         return string.Format("OK;{0},{1}", Data[1], unit["mac"]);
                     case "13":  // EMPNO;SN;PIN;
-                        Find(Data[1])["pin"] = Data[2];
+                        Find(Data[1], SN)["pin"] = Data[2];
                         return "OK;";
                     case "14":  // SN;
-                        unit = Find(Data[0]);
+                        unit = Find(Data[0], SN);
                         return string.IsNullOrEmpty((string)unit["pin"]) ? string.Format("NG;No PIN for {0}", Data[0]) : "OK;" + unit["pin"];
                     case "20":  // UNIT SN;
-                        unit = Find(Data[0]);
+                        unit = Find(Data[0], Unit);
                         return "OK;" + ResponseItems(Assembly(unit, "MB", (string)unit["board_sn"]));
                     case "22":  // CPU SN;
-                        unit = Find(Data[0]);
+                        unit = Find(Data[0], Board);
                         return "OK;" + ResponseItems(Assembly(unit, "UNIT", (string)unit["unit_sn"]));
                     case "24":  // MAC;
-                        return "OK;" + Find(Data[0])["series_id"];
+                        return "OK;" + Find(Data[0], Mac)["series_id"];
                     case "25":  // PCBA SN
-                        return "OK;" + Find(Data[0])["unit_sn"];
+                        string unitSN = UnitOf(Data[0], out string held);
+                        return unitSN != null ? "OK;" + unitSN : "NG;" + held;
                 }
                 return string.Format("NG;Unknown command {0}", Command);
             }
@@ -217,8 +238,9 @@ namespace CmShopFlow
         }
 
         /// <summary>
-        /// One table of (key, value) rows for the Torlato queries. TorlatoShopFlow drops the first
-        /// character of the value, so each value is written after a ':'.
+        /// One table of (key, value) rows for the Torlato queries, one row per unit of the board for
+        /// BOSTONGETSNBYMBSN. TorlatoShopFlow drops the first character of the value, so each value
+        /// is written after a ':'.
         /// </summary>
         public DataSet DynamicData(string Query, string KeyName, string KeyValue)
         {
@@ -227,21 +249,23 @@ namespace CmShopFlow
             if (!queries.Any(q => q[0] == Query && q[1] == KeyName))
                 throw new FaultException(string.Format("Unknown query {0} by {1}", Query, KeyName));
 
-            JObject unit = Find(KeyValue);
-            string value;
+            List<JObject> units = FindAll(KeyValue, KeyName == "MAC" ? Mac : Board);
+            JObject unit = units[0];
+            IEnumerable<string> values;
             if (Query == "BOSTONKEYPARTS")
-                value = ResponseItems(Assembly(unit, null, null));
+                values = new[] { ResponseItems(Assembly(unit, null, null)) };
             else if (Query == "BOSTONMAC")
-                value = (string)unit["mac"];
+                values = new[] { (string)unit["mac"] };
             else if (Query == "BOSTONSERILSID")
-                value = ResponseItems(new[] { new KeyValuePair<string, string>("SERILSID", (string)unit["series_id"]) });
+                values = new[] { ResponseItems(new[] { new KeyValuePair<string, string>("SERILSID", (string)unit["series_id"]) }) };
             else
-                value = (string)unit["unit_sn"];
+                values = units.Select(u => (string)u["unit_sn"]);
 
             DataTable table = new DataTable(Query);
             table.Columns.Add(KeyName);
             table.Columns.Add("VALUE");
-            table.Rows.Add(KeyValue, ":" + value);
+            foreach (string value in values)
+                table.Rows.Add(KeyValue, ":" + value);
             DataSet set = new DataSet();
             set.Tables.Add(table);
             return set;
@@ -249,7 +273,7 @@ namespace CmShopFlow
 
         public string CheckRoute(string SN, string Process)
         {
-            return RouteError(Find(SN), Process) ?? "OK";
+            return RouteError(Find(SN, Units.SN), Process) ?? "OK";
         }
     }
 
