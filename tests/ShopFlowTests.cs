@@ -1,4 +1,6 @@
 using System;
+using System.Net;
+using System.Text;
 using TMS.Client.API;
 using TMS.Client.API.ShopFlow;
 using Xunit;
@@ -64,6 +66,8 @@ namespace TMS.Tests
         {
             IShopFlow shopFlow = Merry();
             Assert.True(shopFlow.RouteCheck("UNIT0001", "FCT", out message), message);
+            Assert.False(shopFlow.RouteCheck("UNIT0001", "RF", out message));
+            Assert.Equal("UNIT0001 is at FCT, not RF", message);
             Assert.False(shopFlow.RouteCheck("UNIT0002", "FCT", out message));
             Assert.Equal("UNIT0002 has finished its route", message);
 
@@ -108,7 +112,7 @@ namespace TMS.Tests
         public void TorlatoRouteCheckGivesTheServiceReply()
         {
             IShopFlow shopFlow = Torlato();
-            Assert.False(shopFlow.RouteCheck("UNIT0001", "FCT", out message));
+            Assert.True(shopFlow.RouteCheck("UNIT0001", "FCT", out message), message);
             Assert.Equal("OK", message);
             Assert.False(shopFlow.RouteCheck("UNIT0001", "FINAL", out message));
             Assert.Equal("UNIT0001 is at FCT, not FINAL", message);
@@ -123,6 +127,28 @@ namespace TMS.Tests
             IShopFlow shopFlow = Client == "MES" ? Merry() : Client == "HTTP" ? MerryHttp() : Torlato();
             Assert.False(shopFlow.GetMAC("NOPE", out value, out message));
             Assert.Equal("Unknown SN: NOPE", message);
+        }
+
+        [Fact]
+        public void MerryOverHttpGivesAReplyWithNoFieldsAsTheReason()
+        {
+            using (HttpListener server = new HttpListener())
+            {
+                string address = "127.0.0.1:" + StandIns.FreePort();
+                server.Prefixes.Add("http://" + address + "/Default.aspx/");
+                server.Start();
+                server.BeginGetContext(r =>
+                {
+                    HttpListenerContext context = server.EndGetContext(r);
+                    byte[] reply = Encoding.ASCII.GetBytes("Server busy");
+                    context.Response.OutputStream.Write(reply, 0, reply.Length);
+                    context.Response.Close();
+                }, null);
+
+                standIns.LoadConfig("Merry", address);
+                Assert.False(TmsApi.CM_ShopFlow.GetUnitSN("MB0001", out value, out message));
+                Assert.Equal("Server busy", message);
+            }
         }
     }
 }

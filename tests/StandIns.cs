@@ -29,15 +29,21 @@ namespace TMS.Tests
             Directory.CreateDirectory(Temp);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Temp);
 
-            TcpListener free = new TcpListener(System.Net.IPAddress.Loopback, 0);
-            free.Start();
-            int cmPort = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            int cmPort = FreePort();
             CmAddress = "127.0.0.1:" + cmPort;
             Environment.SetEnvironmentVariable("MES_ATE_URL", "http://" + CmAddress);
 
             tms = Start("TmsServer.exe", 80);
             cm = Start("CmShopFlow.exe", cmPort);
+        }
+
+        public static int FreePort()
+        {
+            TcpListener free = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            return port;
         }
 
         static Process Start(string Exe, int Port)

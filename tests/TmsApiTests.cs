@@ -48,6 +48,20 @@ namespace TMS.Tests
             DateTime time;
             Assert.True(TmsApi.GetTmsTime(out time, out message), message);
             Assert.InRange((DateTime.Now - time).TotalSeconds, -5, 5);
+
+            // The server's time reads the same under any station culture, such as Thai with its own
+            // calendar.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                Assert.True(TmsApi.GetTmsTime(out time, out message), message);
+                Assert.InRange((DateTime.Now - time).TotalSeconds, -5, 5);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -82,6 +96,11 @@ namespace TMS.Tests
         {
             string[] names;
             StandIns.ForgetLogin();
+            Assert.True(TmsApi.GetAllProductName(out names, out message), message);
+
+            // A token that the server no longer takes is dropped, and the next request logs in again.
+            typeof(TmsApi).GetField("Token", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "expired");
+            Assert.False(TmsApi.GetAllProductName(out names, out message));
             Assert.True(TmsApi.GetAllProductName(out names, out message), message);
 
             StandIns.ForgetLogin();

@@ -274,7 +274,7 @@ namespace TMS.Client.API
                 if (DateTime.TryParseExact(
                     response.Data, 
                     "yyyy/MM/dd HH:mm:ss.FFF", 
-                    null, System.Globalization.DateTimeStyles.None, 
+                    System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, 
                     out Time))
                 {
                     Log("TMS.Client.API.GetTmsTime", Time.ToString());
@@ -354,8 +354,8 @@ namespace TMS.Client.API
             ServiceResponse<LoginResponse> response = null;
             if (ServiceRequestPost<LoginResponse>(url, user, out response, false))
             {
-                // The token is stored for all later requests in this process. Nothing here clears
-                // it when a request is rejected.
+                // The token is stored for all later requests in this process, until a request is
+                // refused as unauthorized.
                 Token = response.Data.token;
                 Privileges = response.Data.privileges;
                 Log("TMS.Client.API.Login", Username, "Successful");
@@ -1461,6 +1461,9 @@ namespace TMS.Client.API
                 // Submit request.
                 http_resp = client.GetAsync(Uri.EscapeUriString(Url)).Result;
                 content = http_resp.Content.ReadAsStringAsync();
+                // A refused token is dropped, so the next request logs in again.
+                if (http_resp.StatusCode == HttpStatusCode.Unauthorized)
+                    Token = string.Empty;
 
                 // Convert json string to ServiceResponse.
                 response = deserializer.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(content.Result))) as ServiceResponse<T>;
@@ -1476,8 +1479,11 @@ namespace TMS.Client.API
                 response.Status = ((int)System.Net.HttpStatusCode.ExpectationFailed);
             }
 
-            // A new HttpClient is made for every request and is never disposed here.
+            // A new HttpClient is made for every request and is disposed with its response here.
             client.CancelPendingRequests();
+            if (http_resp != null)
+                http_resp.Dispose();
+            client.Dispose();
 
             return result;
         }
@@ -1520,6 +1526,7 @@ namespace TMS.Client.API
             bool result = false;
 
             response = null;
+            HttpResponseMessage http_resp = null;
             // Strings are posted as-is, on the assumption that they are already JSON, as with the
             // prebuilt result body. Other objects are serialized with the given known types. With
             // a null PostObject an empty non-JSON body is sent, as NewProduct relies on.
@@ -1539,8 +1546,10 @@ namespace TMS.Client.API
             try
             {
                 // Submit request.
-                HttpResponseMessage http_resp = client.PostAsync(Uri.EscapeUriString(Url), content).Result;
+                http_resp = client.PostAsync(Uri.EscapeUriString(Url), content).Result;
                 Task<string> http_content = http_resp.Content.ReadAsStringAsync();
+                if (http_resp.StatusCode == HttpStatusCode.Unauthorized)
+                    Token = string.Empty;
 
                 // Convert json string to ServiceResponse.
                 response = deserializer.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(http_content.Result))) as ServiceResponse<T>;
@@ -1555,6 +1564,10 @@ namespace TMS.Client.API
             }
 
             client.CancelPendingRequests();
+            if (http_resp != null)
+                http_resp.Dispose();
+            content.Dispose();
+            client.Dispose();
 
             return result;
         }
@@ -1585,12 +1598,15 @@ namespace TMS.Client.API
             bool result = false;
 
             response = null;
+            HttpResponseMessage http_resp = null;
 
             try
             {
                 // Submit request.
-                HttpResponseMessage http_resp = client.DeleteAsync(Uri.EscapeUriString(Url)).Result;
+                http_resp = client.DeleteAsync(Uri.EscapeUriString(Url)).Result;
                 Task<string> http_content = http_resp.Content.ReadAsStringAsync();
+                if (http_resp.StatusCode == HttpStatusCode.Unauthorized)
+                    Token = string.Empty;
 
                 // Convert json string to ServiceResponse.
                 response = deserializer.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(http_content.Result))) as ServiceResponse<T>;
@@ -1605,6 +1621,9 @@ namespace TMS.Client.API
             }
 
             client.CancelPendingRequests();
+            if (http_resp != null)
+                http_resp.Dispose();
+            client.Dispose();
 
             return result;
         }

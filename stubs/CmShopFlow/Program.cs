@@ -204,9 +204,9 @@ namespace CmShopFlow
                 JObject unit;
                 switch (Command)
                 {
-                    case "2":   // SN;
+                    case "2":   // SN;PROCESS;
                         unit = Find(Data[0], SN);
-                        string error = RouteError(unit, null);
+                        string error = RouteError(unit, Data[1]);
                         return error == null ? "OK;" + Next(unit) : "NG;" + error;
                     case "6":   // EMPNO;SN;
                         unit = Find(Data[1], SN);

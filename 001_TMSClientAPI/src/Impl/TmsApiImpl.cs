@@ -365,13 +365,12 @@ namespace TMS.Client.API.Impl
                                 if (SubStepResultList != null)
                                 {
                                     getFailureStep(SubStepResultList, FailureStack, FailureCodeStack);
-                                    // The loop is left before the release below runs, so the
-                                    // failed StepResult on each level is not released here.
                                     Marshal.ReleaseComObject(SubStepResultList);
                                 }
                             }
                             // Only the first failing step on each level is followed, so the stack
                             // holds one path from the outermost failed step down to the innermost.
+                            Marshal.ReleaseComObject(StepResult);
                             break;
                         }
                         Marshal.ReleaseComObject(StepResult);

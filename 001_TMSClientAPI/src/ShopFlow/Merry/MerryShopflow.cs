@@ -265,7 +265,7 @@ namespace TMS.Client.API.ShopFlow.Merry
             string Response = string.Empty;
             Message = null;
 
-            Result = MesTransData((int)Command.CHECK_SN, string.Format("{0};", SN), out Response) && CheckResponse(Response);
+            Result = MesTransData((int)Command.CHECK_SN, string.Format("{0};{1};", SN, Process), out Response) && CheckResponse(Response);
             if (!Result)
             {
                 Message = GetFailMessage(Response);
@@ -280,8 +280,11 @@ namespace TMS.Client.API.ShopFlow.Merry
             string Response = string.Empty;
             Message = null;
 
-            // Failure gives no Message here; only the bool reports the outcome.
             Result = MesTransData((int)Command.SAVE_PIN, string.Format("{0};{1};{2};", EMPNO, SN, Pin), out Response) && CheckResponse(Response);
+            if (!Result)
+            {
+                Message = GetFailMessage(Response);
+            }
 
             return Result;
         }
@@ -298,8 +301,11 @@ namespace TMS.Client.API.ShopFlow.Merry
             {
                 Pin = GetResponseItem(Response, 1);
             }
+            else
+            {
+                Message = GetFailMessage(Response);
+            }
 
-            // A failed read leaves Pin empty and Message null.
             return Result;
         }
 

@@ -104,7 +104,8 @@ namespace TMS.Client.API.ShopFlow.Merry
                 // and only its message is kept.
                 HttpResponseMessage response = client.GetAsync(Request).Result;
                 Response = response.Content.ReadAsStringAsync().Result.Split(';');
-                // A reply with no ';' is treated as failure and leaves ResponseData null.
+                // A reply with no ';' is treated as failure and leaves ResponseData null; the
+                // reply itself is then the Message.
                 if (Response.Length > 1)
                 {
                     TmsApi.Log("MerryShopflow Response", string.Join(";",Response));
@@ -115,6 +116,10 @@ namespace TMS.Client.API.ShopFlow.Merry
                         Result = true;
                     }
                 }
+                else
+                {
+                    Message = Response[0].Length > 0 ? Response[0] : "No response!";
+                }
                 
             }
             catch (Exception ex)
@@ -122,8 +127,8 @@ namespace TMS.Client.API.ShopFlow.Merry
                 Message = ex.Message;
             }
 
-            // The HttpClient is not disposed here, only its pending requests cancelled.
             client.CancelPendingRequests();
+            client.Dispose();
             return Result;
         }
 
@@ -155,8 +160,8 @@ namespace TMS.Client.API.ShopFlow.Merry
             {
                 if (string.IsNullOrEmpty(Message))
                 {
-                    // Used only when the request itself raised no error; with a null Response this
-                    // line throws NullReferenceException.
+                    // Used only when the request itself gave no reason, that is when the reply
+                    // has a second field.
                     Message = Response[1];
                 }
             }

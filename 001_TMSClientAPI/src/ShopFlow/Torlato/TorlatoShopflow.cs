@@ -271,9 +271,9 @@ namespace TMS.Client.API.ShopFlow.Torlato
             {
                 using (WebServiceClient ServiceClient = GetServiceClient())
                 {
-                    // The service's reply is passed back as Message; Result stays false on every
-                    // path here.
+                    // The service's reply is passed back as Message; "OK" approves the route.
                     Message = ServiceClient.CheckRoute(SN, Process);                
+                    Result = string.Equals(Message, "OK", StringComparison.CurrentCultureIgnoreCase);
                     ServiceClient.Close();
                 }
             }
