@@ -90,6 +90,21 @@ namespace TMS.Tests
         }
 
         [Fact]
+        public void DiscoverGoesPastAnUnknownHostAndPingsAServerWithAPort()
+        {
+            using (FormDriver ui = new FormDriver())
+            {
+                ComboBox presets = ui.List("CMNameList");
+                System.Reflection.PropertyInfo url = presets.Items[0].GetType().GetProperty("tms_url");
+                url.SetValue(presets.Items[0], "http://no-such-host.invalid");
+                url.SetValue(presets.Items[1], "http://127.0.0.1:80");
+                ui.Click("DiscoverBtn");
+                Assert.Equal(1, presets.SelectedIndex);
+                Assert.Equal("http://127.0.0.1:80", ui.Text("TMSServerURL"));
+            }
+        }
+
+        [Fact]
         public void ProductTabFillsItsListsFromTheServer()
         {
             using (FormDriver ui = OpenProductTab())

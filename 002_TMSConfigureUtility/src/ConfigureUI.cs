@@ -175,7 +175,7 @@ namespace TMS.Configure.Utility
 
         bool Ping(string Url)
         {
-            string host = Url.Replace("http://", string.Empty).Replace("HTTP://", string.Empty).Split('/')[0];
+            string host = Url.Replace("http://", string.Empty).Replace("HTTP://", string.Empty).Split('/')[0].Split(':')[0];
             Ping pingSender = new Ping();
             PingOptions options = new PingOptions();
             options.DontFragment = true;
@@ -184,8 +184,16 @@ namespace TMS.Configure.Utility
             int timeout = 1000;
             // The send waits up to 1000 ms per server and runs on the UI thread, so Discover can
             // block for about one second per unreachable entry.
-            PingReply reply = pingSender.Send(host, timeout, buffer, options);
-            return (reply.Status == IPStatus.Success);
+            try
+            {
+                PingReply reply = pingSender.Send(host, timeout, buffer, options);
+                return (reply.Status == IPStatus.Success);
+            }
+            catch (Exception)
+            {
+                // A host name that can't be resolved counts as a server that does not answer.
+                return false;
+            }
         }
 
         private void ProductNameList_SelectedIndexChanged(object sender, EventArgs e)
@@ -452,11 +460,11 @@ namespace TMS.Configure.Utility
         void LoadConfigFile(string FileName)
         {
             TmsConfig Config = new TmsConfig();
-            FileStream fileStream = new FileStream(FileName, FileMode.Open);
-
-            DataContractJsonSerializer ReadobjSerializer = new DataContractJsonSerializer(typeof(TmsConfig));
-            Config = (TmsConfig)ReadobjSerializer.ReadObject(fileStream);
-            fileStream.Close();
+            using (FileStream fileStream = new FileStream(FileName, FileMode.Open))
+            {
+                DataContractJsonSerializer ReadobjSerializer = new DataContractJsonSerializer(typeof(TmsConfig));
+                Config = (TmsConfig)ReadobjSerializer.ReadObject(fileStream);
+            }
 
             UpdateUI(Config, FileName);
         }
@@ -532,7 +540,7 @@ namespace TMS.Configure.Utility
                 ShortProductName.Add("CHAPLIN", "CHP");
                 ShortProductName.Add("PLAYBAR", "BAR");
                 ShortProductName.Add("SUB", "SUB");
-                ShortProductName.Add("AMD", "AMADEUS");
+                ShortProductName.Add("AMADEUS", "AMD");
             }
             if (ShortProductName.ContainsKey(ProductName))
             {
