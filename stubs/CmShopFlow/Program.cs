@@ -122,7 +122,7 @@ namespace CmShopFlow
             string next = Next(Unit);
             if (next == null)
                 return string.Format("{0} has finished its route", Unit["unit_sn"]);
-            if (Process != null && next != Process)
+            if (next != Process)
                 return string.Format("{0} is at {1}, not {2}", Unit["unit_sn"], next, Process);
             return null;
         }
