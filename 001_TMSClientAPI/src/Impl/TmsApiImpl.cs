@@ -262,14 +262,14 @@ namespace TMS.Client.API.Impl
             NationalInstruments.TestStand.Interop.API.PropertyObject MainSequence = RootPO.GetPropertyObject("Parameters.MainSequenceResult", 0);
             NationalInstruments.TestStand.Interop.API.PropertyObject UUT = RootPO.GetPropertyObject("Parameters.UUT", 0);
             NationalInstruments.TestStand.Interop.API.PropertyObject ModelData = RootPO.GetPropertyObject("Parameters.ModelData", 0);
-            string fixtureCode = string.Empty;
+            string lookupMessage = string.Empty;
             string mappingSN = string.Empty;
 
             sn = UUT.GetValString("SerialNumber", 0);
             // With LOOKUP set, the serial read from the UUT is replaced by the mapped unit serial
             // only when the shop-flow lookup succeeds; if it fails, the original serial is kept.
             if (TmsApi.LOOKUP)
-                if (TmsApi.CM_ShopFlow.GetUnitSN(sn, out mappingSN, out fixtureCode) == true)
+                if (TmsApi.CM_ShopFlow.GetUnitSN(sn, out mappingSN, out lookupMessage))
                     sn = mappingSN;
             result = MainSequence.GetValString("Status", 0);
             user = ModelData.GetValString("StationInfo.LoginName", 0);
@@ -293,7 +293,7 @@ namespace TMS.Client.API.Impl
             failure_step = string.Empty;
             // getFailureStep only runs when the status is not Passed; any other status, including
             // Done, makes it search for a failed step.
-            if (result.Equals("Passed", StringComparison.CurrentCultureIgnoreCase) == false)
+            if (!result.Equals("Passed", StringComparison.CurrentCultureIgnoreCase))
             {
                 PropertyObject MeasurementData = MainSequence.GetPropertyObject("TS.SequenceCall.ResultList", 0);
                 Stack<string> stFailedStep = new Stack<string>();
@@ -342,18 +342,18 @@ namespace TMS.Client.API.Impl
             if (StepResultList != null)
             {
                 int[] bounds = StepResultList.Type.ArrayDimensions.GetUpperBounds();
-                int[] loweroundsbounds = StepResultList.Type.ArrayDimensions.GetLowerBounds();
+                int[] lowerbounds = StepResultList.Type.ArrayDimensions.GetLowerBounds();
 
-                if (bounds != null && loweroundsbounds != null && bounds.Length > 0 && loweroundsbounds.Length > 0)
+                if (bounds != null && lowerbounds != null && bounds.Length > 0 && lowerbounds.Length > 0)
                 {
                     // Indexing starts at the array's lower bound, unlike the tree walks elsewhere
                     // that start at offset 0.
-                    for (int i = loweroundsbounds[0]; i <= bounds[0]; i++)
+                    for (int i = lowerbounds[0]; i <= bounds[0]; i++)
                     {
                         PropertyObject StepResult = StepResultList.GetPropertyObjectByOffset(i, 0);
-                        string StepStats = StepResult.GetValString("Status", 0);
+                        string StepStatus = StepResult.GetValString("Status", 0);
 
-                        if (StepStats.Equals("Failed", StringComparison.CurrentCultureIgnoreCase) || StepStats.Equals("Error", StringComparison.CurrentCultureIgnoreCase) || StepStats.Equals("Terminated", StringComparison.CurrentCultureIgnoreCase))
+                        if (StepStatus.Equals("Failed", StringComparison.CurrentCultureIgnoreCase) || StepStatus.Equals("Error", StringComparison.CurrentCultureIgnoreCase) || StepStatus.Equals("Terminated", StringComparison.CurrentCultureIgnoreCase))
                         {
                             FailureStack.Push(StepResult.GetValString("TS.StepName", 0));
                             if (StepResult.Exists("AdditionalResults[\"FailureCode\"]", 0))
@@ -435,14 +435,14 @@ namespace TMS.Client.API.Impl
             name = StepResult.GetValString("TS.StepName", 0);
             type = StepResult.GetValString("TS.StepType", 0);
             result = StepResult.GetValString("Status", 0);
-            System.DateTime dt, dt2;
-            dt2 = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+            System.DateTime dt, dtUtc;
+            dtUtc = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
             // TS.StartTime is counted in seconds since the engine started; adding the engine start
             // time in seconds since 1970 UTC gives an absolute UTC instant, which is then shown in
             // local time. For example, an engine start of 1000000000 plus a step start of 12.5 is
             // 2001-09-09 01:47:02.5 UTC.
-            dt2 = dt2.AddSeconds(StepResult.GetValNumber("TS.StartTime", 0) + SecondsSinceEngineStart);
-            dt = dt2.ToLocalTime();
+            dtUtc = dtUtc.AddSeconds(StepResult.GetValNumber("TS.StartTime", 0) + SecondsSinceEngineStart);
+            dt = dtUtc.ToLocalTime();
             start_time = dt.ToString("yyyy/MM/dd HH:mm:ss");
             test_time = StepResult.GetValNumber("TS.TotalTime", 0);
             if (type.Equals("StringValueTest") && (result.Equals("Passed") || result.Equals("Failed") || result.Equals("Done")))
@@ -624,13 +624,13 @@ namespace TMS.Client.API.Impl
             {
                 if (steps != null && steps.Count > 0)
                 {
-                    foreach (ITestStep Steps in subSteps)
+                    foreach (ITestStep step in subSteps)
                     {
                         // Any result other than Passed or Done counts as failing, including
                         // Skipped; a null result on a child throws.
-                        if (!Steps.result.Equals("Passed") && !Steps.result.Equals("Done") && !Steps.result.Equals("Passed"))
+                        if (!step.result.Equals("Passed") && !step.result.Equals("Done") && !step.result.Equals("Passed"))
                         {
-                            return string.Format("{0} < {1}", Steps.name, Steps.failure_step);
+                            return string.Format("{0} < {1}", step.name, step.failure_step);
                         }
                     }
                     return string.Empty;
@@ -681,9 +681,9 @@ namespace TMS.Client.API.Impl
                 // leaveOpen is true so disposing the GZip stream flushes the gzip trailer into the
                 // MemoryStream without closing it; the using block must end before the buffer is
                 // read, or the compressed data is cut short.
-                using (System.IO.Compression.GZipStream DeflateStream = new System.IO.Compression.GZipStream(stream, System.IO.Compression.CompressionMode.Compress, true))
+                using (System.IO.Compression.GZipStream CompressStream = new System.IO.Compression.GZipStream(stream, System.IO.Compression.CompressionMode.Compress, true))
                 {
-                    jsonSerializer.WriteObject(DeflateStream, this);
+                    jsonSerializer.WriteObject(CompressStream, this);
                 }
             }
             else
@@ -749,9 +749,9 @@ namespace TMS.Client.API.Impl
             {
                 // Same rule as TestStep.ToJson: the GZip stream leaves the MemoryStream open and
                 // must be disposed before ToArray, or the gzip trailer is lost.
-                using (System.IO.Compression.GZipStream DeflateStream = new System.IO.Compression.GZipStream(stream, System.IO.Compression.CompressionMode.Compress, true))
+                using (System.IO.Compression.GZipStream CompressStream = new System.IO.Compression.GZipStream(stream, System.IO.Compression.CompressionMode.Compress, true))
                 {
-                    jsonSerializer.WriteObject(DeflateStream, Obj);
+                    jsonSerializer.WriteObject(CompressStream, Obj);
                 }
             }
             else
