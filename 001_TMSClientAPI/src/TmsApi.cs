@@ -374,7 +374,7 @@ namespace TMS.Client.API
 
         #region Product
 
-        #region Produc Spec
+        #region Product Spec
 
         #region Name
 
@@ -770,7 +770,7 @@ namespace TMS.Client.API
 
             IProduct product = null;
             if (GetProduct(SN, out product, out Message))
-                return product != null ? true : false;
+                return product != null;
             else
                 return false;
         }

@@ -332,12 +332,12 @@ namespace TMS.Client.API.ShopFlow.Merry
 
         public bool UploadResult(string SN, string Process, string Result, out string Message)
         {
-            bool Result2 = false;
+            bool Uploaded = false;
             Message = string.Empty;
             string[] Response = null;
 
-            Result2 = Request(Command.UPLOAD_RESULT, SN, Process, Result, out Response, out Message);
-            if (!Result2)
+            Uploaded = Request(Command.UPLOAD_RESULT, SN, Process, Result, out Response, out Message);
+            if (!Uploaded)
             {
                 if (string.IsNullOrEmpty(Message))
                 {
@@ -345,7 +345,7 @@ namespace TMS.Client.API.ShopFlow.Merry
                 }
             }
 
-            return Result2;
+            return Uploaded;
         }
     }
 }

@@ -20,8 +20,7 @@ namespace TMS.Client.API.ShopFlow.Torlato
         {
             // A new client is built per call from TmsApi.CM_SHOPFLOW_URL, so a change to that URL
             // takes effect on the next request.
-            WebServiceClient client = new WebServiceClient(new BasicHttpBinding(), new EndpointAddress(TmsApi.CM_SHOPFLOW_URL));
-            return client;
+            return new WebServiceClient(new BasicHttpBinding(), new EndpointAddress(TmsApi.CM_SHOPFLOW_URL));
         }
 
         /// <summary>
